@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+public class LoadJSON : MonoBehaviour {
+
+    void ProcessBooks(string jsonString)
+    {
+    }
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Which INetworkService implementation is in use.
+/// </summary>
+public enum NetworkServiceType {Dummy, Facebook, Kongregate}

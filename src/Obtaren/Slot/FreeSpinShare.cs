@@ -1,0 +1,77 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+using CSFramework;
+
+namespace Obtaren.Slot
+{
+    [ExecuteInEditMode]
+    public class FreeSpinShare : MonoBehaviour
+    {
+
+        public Elos elos;
+        public Transform window;
+        public Image background;
+        public Transform mascot;
+
+        private int balance { get { return elos.slot.gameInfo.balance; } }
+        private Elos.Assets assets { get { return elos.assets; } }
+
+        private void Awake ()
+        {
+            if (!Application.isPlaying) return;
+        }
+
+        public void Activate ()
+        {
+            gameObject.SetActive (true);
+            window.transform.localPosition = new Vector3 (0, 1200, 0);
+            mascot.transform.localPosition = new Vector3(-500, 1200, 0);
+            window.DOLocalMoveY (0, 1.0f).SetEase (Ease.OutBounce);
+
+            Util.Tween(0.35f, null, () =>
+            {
+                SoundPlayer.Play(assets.audioImpact);
+                Camera.main.DOShakePosition(1.2f, 6f, 12, 90);
+            });
+
+            mascot.DOLocalMoveY(0, 2.0f).SetEase(Ease.OutBounce);
+            Talk("Share time!", "Share time!", 1f);
+        }
+
+        public void Talk (string en, string jp, float delay = 0.1f)
+        {
+            Util.Tween (delay, null, () => {
+                var balloon = Util.InstantiateAt<ElosEffectBalloon>(elos.assets.effectBalloon, mascot);
+                balloon.SetPos(0, 0).Play(Lang.Get(en, jp));
+            });
+        }
+
+        public void Deactivate ()
+        {
+            if (background.IsTweening()) return;
+            SoundPlayer.Play(assets.audioClick);
+
+            window.DOLocalMoveY(-1200, 0.8f).SetEase(DG.Tweening.Ease.InBack);
+
+            elos.ui.ResumeAutoIfNeeds();
+            background.DOFade(0, 0.8f).OnComplete (_Deactivate);
+        }
+
+        public void Share()
+        {
+            SESSION.NetworkService.ShareFreeSpin(callback);
+            SESSION.communicationManager.Logger("Player clicked freeSpin share button", 2);
+        }
+
+        private void callback()
+        {
+            Deactivate();
+        }
+
+        public void _Deactivate ()
+        {
+            this.gameObject.SetActive(false);
+        }
+    }
+}
