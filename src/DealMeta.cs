@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using MiniJSON;
-using com.telrania.mjackpot;
 using DG.Tweening;
 
 /// <summary>

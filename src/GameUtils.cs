@@ -191,8 +191,14 @@ public static class GameUtils
             memoryStream.Position = 0;
             using (var gZipStream = new GZipStream(memoryStream, CompressionMode.Decompress))
             {
-                // A single Read call is relied on to fill the whole buffer.
-                gZipStream.Read(buffer, 0, buffer.Length);
+                // A Read may return less than asked for, so it is repeated until the buffer is full.
+                int read = 0;
+                while (read < buffer.Length)
+                {
+                    int n = gZipStream.Read(buffer, read, buffer.Length - read);
+                    if (n == 0) break;
+                    read += n;
+                }
             }
 
             return Encoding.UTF8.GetString(buffer, 0, buffer.Length);

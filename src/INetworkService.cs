@@ -41,16 +41,16 @@ public interface INetworkService
 
 	bool IsPublishPermissionGiven();
 
-	void InviteFriends(System.Action callback);
+	void InviteFriends(System.Action callback = null);
 		
 	void ShareDialog(string shareLink, string shareTitle, string shareDescription,
 		string shareImage, FacebookDelegate<IShareResult> callback);
 
-	void ShareLevelResults(int level, System.Action callback);
+	void ShareLevelResults(int level, System.Action callback = null);
 
-	void ShareBigWin(System.Action callback);
+	void ShareBigWin(System.Action callback = null);
 
-	void ShareFreeSpin(System.Action callback);
+	void ShareFreeSpin(System.Action callback = null);
 
 	void ShareTournamentResults(int place, System.Action callback);
 
@@ -60,9 +60,9 @@ public interface INetworkService
 
 	void CheckUserPermissions();
 
-	void SendFreeCoinsBonusToFriends(FacebookDelegate<IAppRequestResult> result);
+	void SendFreeCoinsBonusToFriends(FacebookDelegate<IAppRequestResult> result = null);
 
-	void SendFreeCoinsBonusToFriends(List<FriendsData> friendsData, FacebookDelegate<IAppRequestResult> result);
+	void SendFreeCoinsBonusToFriends(List<FriendsData> friendsData, FacebookDelegate<IAppRequestResult> result = null);
 
 	void SendDailyBonus();
 

@@ -16,7 +16,11 @@ public class PaymentManager : MonoBehaviour
 		if(_pm==null) {
 			App.log("PaymentManager, isFBCanvas="+SESSION.isFBCanvas+" isKongregate="+SESSION.isKongregate);
 			_pm = this;
+#if UNITY_IOS
+			ps = new ApplePayment();
+#else
 			ps = new GooglePayment();
+#endif
 			if (ps != null) {
 				ps.init();
 			} else {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using DarkTonic.MasterAudio;
 
 public class SESSION {
 	public static int logSignificance = 0;

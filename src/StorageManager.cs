@@ -396,6 +396,20 @@ public class StorageManager {
 	}
 	
 	public void resetPlayerData() {
+		SetChips(10000);
+		SetGems(0);
+		SetExp(0);
+		SetGold(0);
+		SetSilver(0);
+		SetPiggyBank(0);
+		setStringVal("unlockedSlots", string.Empty);
+		SetChipsValuable(0);
+		SetGemsValuable(0);
+		SetExpValuable(0);
+		SetGoldValuable(0);
+		SetSilverValuable(0);
+		SetPiggyValuable(0);
+		SetUnlockedChangedValuable(false);
 	}
 	
 	/// <summary>

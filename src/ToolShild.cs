@@ -1,5 +1,4 @@
 using UnityEngine;
-using ExitGames.Client.Photon;
 
 /// <summary>
 /// Lobby button that opens the settings dialog.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System;
 using System.Collections;
 using UnityEngine;
-using ExitGames.Client.Photon;
 
 /// <summary>
 /// Live tournament snapshot parsed from the server's list reply. timeleft is in seconds.

@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using UnityEngine;
-using ExitGames.Client.Photon;
 
 
 /// <summary>

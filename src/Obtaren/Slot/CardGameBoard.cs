@@ -200,7 +200,10 @@ namespace Obtaren.Slot
                 foreach (Card c in cards)
                 {
                     if (c.meta.mult < minMult)
+                    {
                         min = c;
+                        minMult = c.meta.mult;
+                    }
                 }
                 RemoveOneCard(min);
             }else
