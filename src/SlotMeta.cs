@@ -17,6 +17,7 @@ public class SlotMeta : MonoBehaviour
 		GameObject slot = Instantiate (SESSION.activeSlotPrefab);
 		slot.transform.SetParent (transform, false);
 		elosSlot = slot.GetComponent<Elos> ();
+		SESSION.vi.RestoreValuablesFromStorage ();
 	}
 
 	void OnDisable ()

@@ -145,6 +145,8 @@ public class TournamentSupervisor : MonoBehaviour {
 
 				if (secs <= 0)
 				{
+					// Cleared so the next wait is timed only once the watcher sets it anew.
+					waitUntilTime = DateTime.MaxValue;
 					stage = TournamentStage.init;
 				}
 			}
@@ -166,6 +168,8 @@ public class TournamentSupervisor : MonoBehaviour {
 				// Everyone else goes back to init to fetch the next tournament.
 				if (secs <= 0)
 				{
+					// Cleared so the next tournament is timed only once the watcher sets it anew.
+					finishTime = DateTime.MaxValue;
 					if (isPlayerActiveInTournament()) {
 						stage = TournamentStage.waitingForResult;
 					} else {
