@@ -130,7 +130,7 @@ public class Valuables : MonoBehaviour
 		if (data.ContainsKey ("silver")) {
 			SESSION.sm.SetSilverValuable (SESSION.sm.GetSilverValuable () - Convert.ToInt32 (data ["silver"]));
 		}
-		if (data.ContainsKey ("unlockedSlots")) {
+		if (data.ContainsKey ("unlockedSlots") && data ["unlockedSlots"].ToString () == SESSION.sm.GetUnlockedSlots ()) {
 			SESSION.sm.SetUnlockedChangedValuable (false);
 		}
 	}
