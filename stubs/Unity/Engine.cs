@@ -18,11 +18,6 @@ namespace UnityEngine
             this.y = y;
         }
 
-        public static Vector2 zero
-        {
-            get { return new Vector2(0, 0); }
-        }
-
         public static float Angle(Vector2 from, Vector2 to)
         {
             double d = Math.Sqrt((from.x * from.x + from.y * from.y) * (to.x * to.x + to.y * to.y));
@@ -73,11 +68,6 @@ namespace UnityEngine
         public static Vector3 Cross(Vector3 a, Vector3 b)
         {
             return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
-        }
-
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-        {
-            return a + (b - a) * t;
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b)
@@ -220,21 +210,11 @@ namespace UnityEngine
         {
             return Math.Max(a, b);
         }
-
-        public static float Clamp01(float value)
-        {
-            return Math.Clamp(value, 0f, 1f);
-        }
     }
 
     public static class Random
     {
         static System.Random random = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            random = new System.Random(seed);
-        }
 
         /// <summary>
         /// Whole numbers from min up to, not including, max.
@@ -284,11 +264,6 @@ namespace UnityEngine
         public static void Log(object message)
         {
             Write(message, LogType.Log);
-        }
-
-        public static void LogWarning(object message)
-        {
-            Write(message, LogType.Warning);
         }
 
         public static void LogError(object message)
@@ -409,11 +384,6 @@ namespace UnityEngine
             values[key] = JsonSerializer.SerializeToElement(value);
         }
 
-        public static bool HasKey(string key)
-        {
-            return values.ContainsKey(key);
-        }
-
         public static void DeleteKey(string key)
         {
             values.Remove(key);
@@ -474,9 +444,7 @@ namespace UnityEngine
 
     public enum TextAnchor
     {
-        UpperLeft,
-        UpperCenter,
-        MiddleCenter
+        UpperLeft
     }
 
     public class GUIStyleState

@@ -378,11 +378,6 @@ namespace UnityEngine
             EngineLoop.StopRoutines(this, null);
         }
 
-        public void StopCoroutine(string methodName)
-        {
-            EngineLoop.StopRoutines(this, methodName);
-        }
-
         public void Invoke(string methodName, float time)
         {
             EngineLoop.AddInvoke(this, methodName, time);
