@@ -320,7 +320,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
-        internal string methodName;
         internal object waitOn;
         internal float resumeAt;
         internal int startFrame;
@@ -359,7 +358,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            return EngineLoop.StartRoutine(this, routine, null);
+            return EngineLoop.StartRoutine(this, routine);
         }
 
         public Coroutine StartCoroutine(string methodName)
@@ -370,12 +369,12 @@ namespace UnityEngine
                 Debug.LogError("Coroutine '" + methodName + "' couldn't be started: no such method on " + GetType().Name);
                 return null;
             }
-            return EngineLoop.StartRoutine(this, (IEnumerator)m.Invoke(this, null), methodName);
+            return EngineLoop.StartRoutine(this, (IEnumerator)m.Invoke(this, null));
         }
 
         public void StopAllCoroutines()
         {
-            EngineLoop.StopRoutines(this, null);
+            EngineLoop.StopRoutines(this);
         }
 
         public void Invoke(string methodName, float time)
