@@ -19,7 +19,7 @@ public class PaymentManager : MonoBehaviour
 #if UNITY_IOS
 			ps = new ApplePayment();
 #else
-			ps = new GooglePayment();
+			ps = SESSION.isMobile ? new GooglePayment() : null;
 #endif
 			if (ps != null) {
 				ps.init();

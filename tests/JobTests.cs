@@ -153,6 +153,7 @@ public class JobTests
 		h.Login();
 		var shares = h.Server.Players["1000"].shares;
 		Assert.True(SlotUtils.isFeedAvailable());
+		SESSION.vi.UpdateExp(2500);
 		h.Cmd("press GameLoader FBShareLevelResults");
 		h.Until(() => shares.Count == 1);
 		var report = JsonNode.Parse(shares[0]);
@@ -165,7 +166,7 @@ public class JobTests
 		Assert.StartsWith("1000_", (string)report["post_id"]);
 		Assert.Equal(App.param.misteryGiftFeedPic[(string)report["share_vary"]], FB.LastSharePicture);
 		Assert.Equal("Ann reached new level in Lucky Slots!", FB.LastShareTitle);
-		Assert.Equal("Ann got to level 10 and shared bonus coins with you!", FB.LastShareDescription);
+		Assert.Equal("Ann got to level 3 and shared bonus coins with you!", FB.LastShareDescription);
 		Assert.False(SlotUtils.isFeedAvailable());
 
 		h.Cmd("press GameLoader FBShareBigWin");
@@ -219,7 +220,7 @@ public class JobTests
 		Assert.Equal("2,000", Text("DailyBonus/totalBonus"));
 		Assert.Equal("2", Text("DailyBonus/GemNum"));
 		Assert.Equal("Total Bronze Rewards:", Text("DailyBonus/totalRewardLabel"));
-		Assert.True(Shown("DailyBonus/accessButton"));
+		Assert.True(Shown("DailyBonus/bottomPanelActive/accessButton"));
 
 		h.Cmd("press DailyBonus AcceptBonus");
 		Assert.False(Shown("DailyBonus"));
@@ -241,8 +242,10 @@ public class JobTests
 		h.Cmd("press DailyBonusShild ButtonPressed");
 		Assert.True(Shown("DailyBonus/bottomPanelPassive"));
 		Assert.True(Shown("DailyBonus/bottomCloseButton"));
-		h.Skip(0.5f);
+		h.Skip(3);
 		Assert.StartsWith("23:59:", Text("DailyBonus/counterDown"));
+		Assert.Equal("2,000", Text("DailyBonus/totalBonus"));
+		Assert.False(Shown("DailyBonus/bottomPanelActive/accessButton"));
 	}
 
 	[Fact]
@@ -537,6 +540,12 @@ public class JobTests
 		var gems = elos.GetComponentInChildren<UnusedGemsDialog>(true);
 		SESSION.vi.UpdateGems(3);
 		board.Activate();
+		EngineLoop.Step();
+		board.cardPlace.GetComponentsInChildren<Card>().First(c => c.meta.mult == 5).CardClicked();
+		board.CloseDialogAndContinue();
+		h.Skip(1);
+		Assert.False(gems.gameObject.activeSelf);
+		board.Activate();
 		board.CloseDialogAndContinue();
 		Assert.True(gems.gameObject.activeSelf && elos.ui.autoPaused);
 		Assert.Equal("You have 3 gems left", gems.gemsLeft.text);
@@ -730,11 +739,19 @@ public class JobTests
 		Assert.Empty(SESSION.sm.GetUnlockedSlotList());
 		Assert.True(Shown("LevelLocked"));
 
-		PaymentData canvas = null;
-		new FacebookPayment().pay(PriceList.FindOneItemByBundle("coinset2"), d => canvas = d);
-		h.Until(() => canvas != null);
-		Assert.Equal((1, "1045600525489072"), (canvas.code, canvas.id));
-		Assert.Contains("[FB] Canvas.Pay 1045600525489072", h.Log);
+		h.Dispose();
+		using var web = new GameHost();
+		web.Options.Web = true;
+		web.Start();
+		web.Cmd("press GameLoader getHost apps.facebook.com");
+		EngineLoop.Step();
+		web.Cmd("press egyptSlot ButtonClicked");
+		web.Cmd("press LevelLocked unlockButtonClicked");
+		web.Until(() => Text("LevelLocked/error") != "");
+		Assert.Equal("Purchase failed, you haven't been charged for this transaction", Text("LevelLocked/error"));
+		Assert.Contains("[FB] Canvas.Pay 806457889455139", web.Log);
+		Assert.DoesNotContain("initiatePurchase", web.Log);
+		Assert.Empty(SESSION.sm.GetUnlockedSlotList());
 
 		Unibiller.Reset();
 		var apple = new ApplePayment();
@@ -742,9 +759,9 @@ public class JobTests
 		PaymentData paid = null;
 		Unibiller.ApproveNextPurchaseForTest();
 		apple.pay(PriceList.FindOneItemByBundle("gemset2"), d => paid = d);
-		h.Until(() => paid != null);
+		web.Until(() => paid != null);
 		Assert.Equal(0, paid.code);
-		Assert.Contains("initiatePurchase com.casino.slots.gems10: paid", h.Log);
+		Assert.Contains("initiatePurchase com.casino.slots.gems10: paid", web.Log);
 	}
 
 	[Fact]

@@ -73,6 +73,7 @@ namespace Obtaren.Slot
         {
             isPlayDone = false;
             cardsLeft = 5;
+            gameResult = 0;
             betCoins = elos.slot.gameInfo.roundCost + elos.slot.gameInfo.roundBalance;
             if (betCoins > 0)
             {
