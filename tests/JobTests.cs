@@ -726,32 +726,32 @@ public class JobTests
 		Assert.Contains("log log s=2: Player visited the slot. Chips:10000, GameNum:0, friends:0", h.Log);
 	}
 
-	[Fact]
-	public void Job26_PaymentProviders()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void Job26_PaymentProviders(bool web)
 	{
 		using var h = new GameHost();
+		h.Options.Web = web;
 		h.Start();
+		if (web)
+		{
+			h.Cmd("press GameLoader getHost apps.facebook.com");
+			EngineLoop.Step();
+		}
 		h.Cmd("press egyptSlot ButtonClicked");
 		h.Cmd("press LevelLocked unlockButtonClicked");
 		h.Until(() => Text("LevelLocked/error") != "");
 		Assert.Equal("Purchase failed, you haven't been charged for this transaction", Text("LevelLocked/error"));
-		Assert.Contains("initiatePurchase com.casino.slots.egyptslot: not paid", h.Log);
 		Assert.Empty(SESSION.sm.GetUnlockedSlotList());
 		Assert.True(Shown("LevelLocked"));
-
-		h.Dispose();
-		using var web = new GameHost();
-		web.Options.Web = true;
-		web.Start();
-		web.Cmd("press GameLoader getHost apps.facebook.com");
-		EngineLoop.Step();
-		web.Cmd("press egyptSlot ButtonClicked");
-		web.Cmd("press LevelLocked unlockButtonClicked");
-		web.Until(() => Text("LevelLocked/error") != "");
-		Assert.Equal("Purchase failed, you haven't been charged for this transaction", Text("LevelLocked/error"));
-		Assert.Contains("[FB] Canvas.Pay 806457889455139", web.Log);
-		Assert.DoesNotContain("initiatePurchase", web.Log);
-		Assert.Empty(SESSION.sm.GetUnlockedSlotList());
+		if (web)
+		{
+			Assert.Contains("[FB] Canvas.Pay 806457889455139", h.Log);
+			Assert.DoesNotContain("initiatePurchase", h.Log);
+			return;
+		}
+		Assert.Contains("initiatePurchase com.casino.slots.egyptslot: not paid", h.Log);
 
 		Unibiller.Reset();
 		var apple = new ApplePayment();
@@ -759,9 +759,9 @@ public class JobTests
 		PaymentData paid = null;
 		Unibiller.ApproveNextPurchaseForTest();
 		apple.pay(PriceList.FindOneItemByBundle("gemset2"), d => paid = d);
-		web.Until(() => paid != null);
+		h.Until(() => paid != null);
 		Assert.Equal(0, paid.code);
-		Assert.Contains("initiatePurchase com.casino.slots.gems10: paid", web.Log);
+		Assert.Contains("initiatePurchase com.casino.slots.gems10: paid", h.Log);
 	}
 
 	[Fact]
