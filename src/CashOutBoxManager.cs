@@ -57,8 +57,7 @@ public class CashOutBoxManager : MonoBehaviour {
 
 	public void buttonPressed() {
 		int chips = SESSION.sm.GetChips();
-		// Strictly greater: a balance exactly equal to the price counts as insufficient funds.
-		if (chips > price) {
+		if (chips >= price) {
 			string appUid = SESSION.NetworkService.getAppUserId (appId);
 			// The request body is built by string concatenation, so appId, appUid and type go into
 			// the JSON unescaped.

@@ -221,16 +221,17 @@ public class FBService : MonoBehaviour, INetworkService
     }
 
     /// <summary>
-    /// One callback slot is shared by requests, invites and shares. It is cleared after it runs, so
-    /// each callback fires at most once, and the latest caller replaces any earlier one still
-    /// waiting.
+    /// One callback slot is shared by requests, invites and shares. It is cleared before it runs, so
+    /// each callback fires at most once and one that it stores itself stays waiting, and the latest
+    /// caller replaces any earlier one still waiting.
     /// </summary>
     void invokeActiveCallback()
     {
         if (this.activeCallback != null)
         {
-            this.activeCallback();
+            Action callback = this.activeCallback;
             this.activeCallback = null;
+            callback();
         }
     }
 
@@ -452,7 +453,7 @@ public class FBService : MonoBehaviour, INetworkService
             var hasConfigFromBackbone = App.param.cashOutConfig.ContainsKey(appid) && App.param.cashOutConfig[appid].active;
             if (hasConfigFromBackbone)
             {
-                this.appInstalledDict.Add(appid, userid);
+                this.appInstalledDict[appid] = userid;
                 var packData = new PostPackData();
                 packData.actionId = "askForCashoutMeta";
                 packData.data = "{\"appid\":\"" + appid + "\",\"userid\":\"" + userid + "\"}";
@@ -744,6 +745,7 @@ public class FBService : MonoBehaviour, INetworkService
             return;
         }
         SESSION.InvitableFriendsData = new List<FriendsData>();
+        SESSION.AllFriendsData = new List<FriendsData>();
         double outOfRes;
         var dict = Json.Deserialize(result.RawResult) as Dictionary<string, object>;
         var list = (IList<object>)dict["data"];
@@ -808,12 +810,12 @@ public class FBService : MonoBehaviour, INetworkService
             }
             // The same request id seen twice, or a second request of the same type from the same
             // sender, is deleted on the server so that only one copy stays in the list.
-            if (SESSION.requestsData.Find(x => x.reqid.Contains(reqid)) != null)
+            if (SESSION.requestsData.Find(x => x.reqid == reqid) != null)
             {
                 this.deleteRequest(reqid);
                 continue;
             }
-            if (SESSION.requestsData.Find(x => x.uid.Contains(uid) && x.type.Contains(type)) != null)
+            if (SESSION.requestsData.Find(x => x.uid == uid && x.type == type) != null)
             {
                 this.deleteRequest(reqid);
                 continue;
@@ -826,7 +828,7 @@ public class FBService : MonoBehaviour, INetworkService
             SESSION.requestsData.Add(new RequestItem { reqid = reqid, uid = uid, name = name, type = type });
             // A sender who is not among the loaded friends is fetched on their own, so their name
             // and picture can be shown. FBUserInfoCallback adds them to friendsData.
-            var potentialFriend = SESSION.friendsData.Find(x => x.uid.Contains(uid));
+            var potentialFriend = SESSION.friendsData.Find(x => x.uid == uid);
             if (potentialFriend == null)
             {
                 var query = "/" + uid + "?fields=first_name,id,picture.width(" + App.param.profilePictureSize + ")";
@@ -853,7 +855,7 @@ public class FBService : MonoBehaviour, INetworkService
             var uid = dict["id"].ToString();
             // A friend is added only if missing, because replies can arrive after the friends list
             // already holds that uid.
-            var next = SESSION.friendsData.Find(x => x.uid.Contains(uid));
+            var next = SESSION.friendsData.Find(x => x.uid == uid);
             if (next == null)
             {
                 SESSION.friendsData.Add(new FriendsData

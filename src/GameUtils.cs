@@ -224,12 +224,12 @@ public static class GameUtils
             
             pArr = p.Split('=');
             if (pArr.Length > 1) {
-                // Add throws on a repeated key. A flag with no "=" maps to itself, and any text
-                // after a second "=" is dropped.
-                pDict.Add(pArr[0] , pArr[1]);
+                // A repeated key keeps its last value. A flag with no "=" maps to itself, and any
+                // text after a second "=" is dropped.
+                pDict[pArr[0]] = pArr[1];
             }
             else {
-                pDict.Add(pArr[0] , pArr[0]);
+                pDict[pArr[0]] = pArr[0];
             }
 
         }

@@ -67,7 +67,7 @@ public class MoneyFlyEffect : MonoBehaviour
         {
             while (taskQueue.Count > 0)
             {
-                int ind = Random.Range(0, taskQueue.Count - 1);
+                int ind = Random.Range(0, taskQueue.Count);
                 var task = taskQueue[ind];
                 StartCoroutine(dropOneCoin(task));
                 taskQueue.RemoveAt(ind);

@@ -52,5 +52,6 @@ public class ShildManagerBase : MonoBehaviour
             picR.texture = www.texture;
             picR.color = Color.white;
         }
+        www.Dispose();
     }
 }

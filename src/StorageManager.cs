@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Single shared store over Unity PlayerPrefs, keyed by short string names. Reads go through static
@@ -26,24 +27,25 @@ public class StorageManager {
 	
 	/// <summary>
 	/// Dates are stored as DateTime.ToString() text and read back with Convert.ToDateTime, both in
-	/// the current culture. A missing key reads as an empty string and maps to DateTime.MinValue,
-	/// so "never sent" compares as older than any real date.
+	/// the invariant culture, so a change of the device's culture does not change them. A missing
+	/// key reads as an empty string and maps to DateTime.MinValue, so "never sent" compares as
+	/// older than any real date.
 	/// </summary>
 	public DateTime GetLastFeedSentDate() {
 		string str = getStringVal("fsd");
 		if (str==string.Empty) return DateTime.MinValue;
-		return Convert.ToDateTime(str);
+		return Convert.ToDateTime(str, CultureInfo.InvariantCulture);
 	}
 	public void SetLastFeedSentDate(DateTime date) {
-		setStringVal("fsd",date.ToString());
+		setStringVal("fsd",date.ToString(CultureInfo.InvariantCulture));
 	}
 	public DateTime GetLastCashoutDate() {
 		string str = getStringVal("cod");
 		if (str==string.Empty) return DateTime.MinValue;
-		return Convert.ToDateTime(str);
+		return Convert.ToDateTime(str, CultureInfo.InvariantCulture);
 	}
 	public void SetLastCashoutDate(DateTime date) {
-		setStringVal("cod",date.ToString());
+		setStringVal("cod",date.ToString(CultureInfo.InvariantCulture));
 	}
 	public void SetFeedInterval(int val){		
 		setIntVal("sfi",val);
@@ -58,13 +60,13 @@ public class StorageManager {
 	public DateTime GetFreeCoinsBonusSendDateForUid(string uid) {
 		string str = getStringVal("ht_"+uid);
 		if (str==string.Empty) return DateTime.MinValue;
-		return Convert.ToDateTime(str);
+		return Convert.ToDateTime(str, CultureInfo.InvariantCulture);
 	}
 	public void SetFreeCoinsBonusSendDateForUid(string uid, DateTime date) {
-		setStringVal("ht_"+uid,date.ToString());
+		setStringVal("ht_"+uid,date.ToString(CultureInfo.InvariantCulture));
 	}
 	public void SetLifeLostDate(DateTime dt) {
-		string strDt = dt.ToString();
+		string strDt = dt.ToString(CultureInfo.InvariantCulture);
 		setStringVal("lifeLost", strDt);
 	}
 	/// <summary>
@@ -74,10 +76,10 @@ public class StorageManager {
 	public DateTime GetLifeLostDate() {
 		string str = getStringVal("lifeLost");
 		if (str==string.Empty) return DateTime.MaxValue;
-		return Convert.ToDateTime(str);
+		return Convert.ToDateTime(str, CultureInfo.InvariantCulture);
 	}
 	public void SetLastDailyVisit(DateTime dt) {
-		string strDt = dt.ToString();
+		string strDt = dt.ToString(CultureInfo.InvariantCulture);
 		setStringVal("lastDailyVisit", strDt);
 	}
 	
@@ -106,12 +108,12 @@ public class StorageManager {
 	
 	/// <summary>
 	/// Merges server slots with local ones and never removes any. Union also drops duplicates, for
-	/// example local "a,b" plus server "b,c" gives "a,b,c". An empty server string splits into a
-	/// single "" entry, which then gets stored as an empty element.
+	/// example local "a,b" plus server "b,c" gives "a,b,c". Empty names, as from an empty server
+	/// string, are skipped.
 	/// </summary>
 	public void UpdateUnlockedSlot(string slots){
 		List<string> unlockedSlots = GetUnlockedSlotList ();
-		List<string> serverSlots = (slots.Split(',')).ToList();
+		List<string> serverSlots = (slots.Split(new[] {','}, StringSplitOptions.RemoveEmptyEntries)).ToList();
 		
 		List<string> newSlots = unlockedSlots.Union(serverSlots).ToList();
 		
@@ -135,34 +137,34 @@ public class StorageManager {
 	public DateTime GetLastDailyVisit() {
 		string str = getStringVal("lastDailyVisit");
 		if (str==string.Empty) return DateTime.MinValue;
-		return Convert.ToDateTime(str);
+		return Convert.ToDateTime(str, CultureInfo.InvariantCulture);
 	}
 	public void SetAskedForPublishActionDate(DateTime dt) {
-		string strDt = dt.ToString();
+		string strDt = dt.ToString(CultureInfo.InvariantCulture);
 		setStringVal("nextAsk4PublishDate", strDt);
 	}
 	public DateTime GetAskedForPublishActionDate() {
 		string str = getStringVal("nextAsk4PublishDate");
 		if (str==string.Empty) return DateTime.MinValue;
-		return Convert.ToDateTime(str);
+		return Convert.ToDateTime(str, CultureInfo.InvariantCulture);
 	}
 	public void SetLastInviteDate(DateTime dt) {
-		string strDt = dt.ToString();
+		string strDt = dt.ToString(CultureInfo.InvariantCulture);
 		setStringVal("lastInviteDate", strDt);
 	}
 	public DateTime GetLastInviteDate() {
 		string str = getStringVal("lastInviteDate");
 		if (str==string.Empty) return DateTime.MinValue;
-		return Convert.ToDateTime(str);
+		return Convert.ToDateTime(str, CultureInfo.InvariantCulture);
 	}
 	public void SetLastBonusDate(DateTime dt){
-		string strDt = dt.ToString();
+		string strDt = dt.ToString(CultureInfo.InvariantCulture);
 		setStringVal("timeBonusDate", strDt);
 	}
 	public DateTime GetLastBonusDate() {
 		string str = getStringVal("timeBonusDate");
 		if (str==string.Empty) return DateTime.MinValue;
-		return Convert.ToDateTime(str);
+		return Convert.ToDateTime(str, CultureInfo.InvariantCulture);
 	}
 	public void SetSoundVolume(float val){
 		setFloatVal("soundVolume",val);
@@ -619,7 +621,7 @@ public class StorageManager {
 			return DateTime.MinValue;
 		}
 		try {
-			res = Convert.ToDateTime(date);	
+			res = Convert.ToDateTime(date, CultureInfo.InvariantCulture);	
 		}catch{
 			res = DateTime.MinValue;	
 		}

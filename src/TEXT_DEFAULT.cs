@@ -84,7 +84,7 @@ public class TEXT_DEFAULT {
 			{"bonus_sent_text2", "2. Click the globe and pick your bonus now."},
 			{"feed_interval_sing", "1 minute"},
 			{"feed_interval_plur", "{num} minutes"},
-			{"feed_interval_never", "Ever"},
+			{"feed_interval_never", "Never"},
 			{"share_interval_note", "You can control how often you will see the share dialog:"},
 			{"heatslots_introtext1", "Lucky Hearts"},
 			{"heatslots_introtext2", "Good Luck!"},

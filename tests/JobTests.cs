@@ -1,5 +1,6 @@
 // One test per job of the game (see JOBS.md), each driven as the example drives the game.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -222,7 +223,9 @@ public class JobTests
 		Assert.Equal("Total Bronze Rewards:", Text("DailyBonus/totalRewardLabel"));
 		Assert.True(Shown("DailyBonus/bottomPanelActive/accessButton"));
 
+		CultureInfo.CurrentCulture = new CultureInfo("en-US");
 		h.Cmd("press DailyBonus AcceptBonus");
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		Assert.False(Shown("DailyBonus"));
 		if (web)
 		{
@@ -237,6 +240,7 @@ public class JobTests
 			Assert.Equal(2, SESSION.sm.GetGems());
 		}
 		Assert.InRange((DateTime.Now - SESSION.sm.GetLastBonusDate()).TotalSeconds, 0, 5);
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		h.Skip(1.5f);
 		Assert.False(shild.isActive);
 		h.Cmd("press DailyBonusShild ButtonPressed");
@@ -403,7 +407,7 @@ public class JobTests
 		Assert.False(Shown("Settings/selectorList"));
 		h.Cmd("press Settings IntervalSelected 5000");
 		Assert.Equal(int.MaxValue, SESSION.sm.GetFeedInteval());
-		Assert.Equal("Ever", Text("Settings/feedInterfal"));
+		Assert.Equal("Never", Text("Settings/feedInterfal"));
 		h.Login();
 		h.Cmd("press ToolShild ButtonClicked");
 		Assert.Equal(0.3f, Get<Slider>("Settings/slider").value);

@@ -116,7 +116,7 @@ public class RuleTests
 	[InlineData(0, 30000, "resultDone", 25000, false)]
 	[InlineData(0, 30000, "resultDone", 25000, true)]
 	[InlineData(2, 30000, "resultFail", 30000, false)]
-	[InlineData(0, 5000, "noFund", 5000, false)]
+	[InlineData(0, 4999, "noFund", 4999, false)]
 	public void CashOutBox_States(int item, int chips, string state, int left, bool admin)
 	{
 		using var h = new GameHost();

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
 
@@ -90,6 +90,11 @@ namespace UnityEngine
         public Texture2D texture
         {
             get { return done && image && failure == null ? new Texture2D(1, 1) { name = url } : null; }
+        }
+
+        public void Dispose()
+        {
+            body = new byte[0];
         }
     }
 }

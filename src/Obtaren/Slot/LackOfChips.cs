@@ -17,14 +17,18 @@ namespace Obtaren.Slot
         private int balance { get { return elos.slot.gameInfo.balance; } }
         private Elos.Assets assets { get { return elos.assets; } }
 
+        private Color backgroundColor;
+
         private void Awake ()
         {
             if (!Application.isPlaying) return;
+            backgroundColor = background.color;
         }
 
         public void Activate ()
         {
             gameObject.SetActive (true);
+            background.color = backgroundColor;
             window.transform.localPosition = new Vector3 (0, 1200, 0);
             mascot.transform.localPosition = new Vector3(-500, 1200, 0);
             window.DOLocalMoveY (0, 1.0f).SetEase (Ease.OutBounce);
