@@ -36,8 +36,7 @@ public class PriceList
 	}
 	public static List<PriceListItem> FindManyItemsByBundleType(string name)
 	{
-		List<PriceListItem> items2 = (from item in items.ToArray() where item.bundleType == name select item).ToList ();
-		return items2;
+		return (from item in items.ToArray() where item.bundleType == name select item).ToList ();
 	}
 	public static PriceListItem FindOneItemByPayId(string name)
 	{
@@ -49,8 +48,7 @@ public class PriceList
 	}
 	public static List<PriceListItem> FindManyItemByPowerupId(string id)
 	{
-		List<PriceListItem> items2 = (from item in items.ToArray() where item.powerUpId == id select item).ToList ();
-		return items2;
+		return (from item in items.ToArray() where item.powerUpId == id select item).ToList ();
 	}
 
 }
