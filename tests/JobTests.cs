@@ -1,4 +1,4 @@
-// One test per job of the game (see JOBS.md), each driven as the example drives the game.
+// One test per job of the game, each driven as the example drives the game.
 using System;
 using System.Globalization;
 using System.IO;
@@ -15,7 +15,7 @@ using static GameHost;
 public class JobTests
 {
 	[Fact]
-	public void Job01_StartGame()
+	public void StartGame()
 	{
 		using var h = new GameHost();
 		h.Options.Prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
@@ -48,7 +48,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job02_KeepServerSession()
+	public void KeepServerSession()
 	{
 		using var h = new GameHost();
 		h.Server.Data["config"]["syncValuablesUpdateSecs"] = 2;
@@ -84,7 +84,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job03_FacebookLogin()
+	public void FacebookLogin()
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -115,7 +115,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job04_InviteFriends()
+	public void InviteFriends()
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -130,7 +130,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job05_FreeCoinsBonusToFriends()
+	public void FreeCoinsBonusToFriends()
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -147,7 +147,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job06_Shares()
+	public void Shares()
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -179,7 +179,7 @@ public class JobTests
 	[Theory]
 	[InlineData("bonus_request=1")]
 	[InlineData("notif_t=2&ref=notif")]
-	public void Job07_DeepLinkReadsRequests(string query)
+	public void DeepLinkReadsRequests(string query)
 	{
 		using var h = new GameHost();
 		h.Graph(g =>
@@ -203,7 +203,7 @@ public class JobTests
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
-	public void Job08_DailyBonus(bool web)
+	public void DailyBonus(bool web)
 	{
 		using var h = new GameHost();
 		h.Options.Web = web;
@@ -253,7 +253,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job09_CashOut()
+	public void CashOut()
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -290,7 +290,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job10_PiggyBank()
+	public void PiggyBank()
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -318,7 +318,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job11_SlotsInLobby()
+	public void SlotsInLobby()
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -344,7 +344,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job12_Deals()
+	public void Deals()
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -369,7 +369,7 @@ public class JobTests
 	[Theory]
 	[InlineData("PayCoins", 20000, 3000)]
 	[InlineData("PayPiggy", 13000, 0)]
-	public void Job13_BuyCoinsOrPiggy(string pay, int chips, int piggy)
+	public void BuyCoinsOrPiggy(string pay, int chips, int piggy)
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -385,7 +385,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job14_Settings()
+	public void Settings()
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -415,7 +415,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job15_Status()
+	public void Status()
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -439,7 +439,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job16_UserPicture()
+	public void UserPicture()
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -457,7 +457,7 @@ public class JobTests
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
-	public void Job17_GooglePlayLink(bool web)
+	public void GooglePlayLink(bool web)
 	{
 		using var h = new GameHost();
 		h.Options.Web = web;
@@ -474,7 +474,7 @@ public class JobTests
 	[InlineData(0, -1200, "Oops! Try your luck next time.")]
 	[InlineData(1, 0, "You did not win, but you did not lose either.")]
 	[InlineData(5, 4800, "Congratulations! You won 6,000 coins.")]
-	public void Job18_CardGamble(int mult, int change, string message)
+	public void CardGamble(int mult, int change, string message)
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -503,7 +503,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job18_GemsRemoveLowestCard()
+	public void GemsRemoveLowestCard()
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -535,7 +535,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job19_UnusedGems()
+	public void UnusedGems()
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -566,7 +566,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job20_FreeSpinShareAndLackOfChips()
+	public void FreeSpinShareAndLackOfChips()
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -595,7 +595,7 @@ public class JobTests
 	[InlineData(50000, 0, 1, 50100, 1, 0, 0)]
 	[InlineData(10000, 3, 2, 16700, 0, 1, 0)]
 	[InlineData(100, 0, 8, 0, 0, 0, 100)]
-	public void Job21_Tournament(int score, int extraBots, int place, int prize, int gold, int silver, int exp)
+	public void Tournament(int score, int extraBots, int place, int prize, int gold, int silver, int exp)
 	{
 		using var h = new GameHost();
 		h.Server.TournamentLength = 4;
@@ -645,7 +645,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job22_CoinDrop()
+	public void CoinDrop()
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -668,7 +668,7 @@ public class JobTests
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
-	public void Job23_AdminFps(bool admin)
+	public void AdminFps(bool admin)
 	{
 		using var h = new GameHost();
 		if (admin)
@@ -683,7 +683,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job24_ScreenTextsConnection()
+	public void ScreenTextsConnection()
 	{
 		using var h = new GameHost();
 		h.Start();
@@ -705,7 +705,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job25_WebPageHooks()
+	public void WebPageHooks()
 	{
 		using var h = new GameHost();
 		h.Options.Web = true;
@@ -733,7 +733,7 @@ public class JobTests
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
-	public void Job26_PaymentProviders(bool web)
+	public void PaymentProviders(bool web)
 	{
 		using var h = new GameHost();
 		h.Options.Web = web;
@@ -769,7 +769,7 @@ public class JobTests
 	}
 
 	[Fact]
-	public void Job27_GameUtils()
+	public void GameUtilsConversions()
 	{
 		GameHost.Reset();
 		Assert.Equal("2:05", GameUtils.getClockString(125.7));
